@@ -21,7 +21,7 @@ public class MenuCanciones : MonoBehaviour
     void Start()
     {
         artistaXML = xmlDoc.GetElementsByTagName("Artista_" + MenuEvents.ARTISTA);
-        _artista.text = artistaXML.Item(0).ChildNodes.Item(2).InnerText.ToUpper();
+        _artista.text = artistaXML.Item(0).ChildNodes.Item(1).InnerText.ToUpper();
         for (int i = 0; i < 6; i++)
         {
             cancionXML = xmlDoc.GetElementsByTagName("Cancion" + MenuEvents.ARTISTA + "_" + i);
