@@ -176,7 +176,8 @@ public class JuegoTests : IDisposable
 		Assert.Contains ("CodigoPais: +54", pantalla);
 		Assert.True (Buscar<Button> ("Ingresar").interactable);
 
-		Jugar ("jugar", "paises", "pais 0", "numero 1112345678", "ingresar");
+		Juego.Ejecutar ("numero 1112345678");
+		Juego.Ejecutar ("ingresar");
 		Assert.Contains ("setSender(2020)", consola.ToString ());
 		Assert.Contains ($"SMS to {Ani} (Claro) from 2020", consola.ToString ());
 		Assert.False (Object.FindObjectOfType<ContentList> ().popUp.activeSelf);
