@@ -21,6 +21,7 @@ public class ServicioWeb : IDisposable
 	public readonly List<string> visitas = new List<string> ();
 	readonly HttpListener listener = new HttpListener ();
 	readonly string paises = File.ReadAllText (Path.Combine (AppContext.BaseDirectory, "paises.json"));
+	readonly JsonElement listaPaises;
 
 	public ServicioWeb ()
 	{
@@ -28,6 +29,7 @@ public class ServicioWeb : IDisposable
 		libre.Start ();
 		host = "http://127.0.0.1:" + ((IPEndPoint)libre.LocalEndpoint).Port;
 		libre.Stop ();
+		listaPaises = JsonDocument.Parse (paises).RootElement [0];
 		listener.Prefixes.Add (host + "/");
 		listener.Start ();
 		new Thread (Atender) { IsBackground = true }.Start ();
@@ -55,7 +57,7 @@ public class ServicioWeb : IDisposable
 				break;
 			case "/ws/ws2.php":
 				codigos [q ["ANI"]] = System.Random.Shared.Next (1000, 10000).ToString ();
-				JsonElement pais = JsonDocument.Parse (paises).RootElement [0].EnumerateArray ().First (p => p [0].GetString () == q ["Pais"]);
+				JsonElement pais = listaPaises.EnumerateArray ().First (p => p [0].GetString () == q ["Pais"]);
 				Console.WriteLine ($"SMS to {q ["ANI"]} ({q ["Carrier"]}) from {pais [4] [0]}: code {codigos [q ["ANI"]]}");
 				break;
 			case "/ws/ws3.php":
