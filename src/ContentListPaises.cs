@@ -41,7 +41,7 @@ public class ContentListPaises : MonoBehaviour
         if (itemCount % columnCount > 0)
             rowCount++;
 
-        float scrollHeightPais = heightPais - heightPais;
+        float scrollHeightPais = heightPais * rowCount;
         containerRectPais.offsetMin = new Vector2(containerRectPais.offsetMin.x, -scrollHeightPais / 2.0f);
         containerRectPais.offsetMax = new Vector2(containerRectPais.offsetMax.x, scrollHeightPais / 2.0f);
 

@@ -75,7 +75,7 @@ public class MenuEvents : MonoBehaviour
     {
         WWW www = new WWW(url + "ws1.php?AppKey=1234");
         yield return www;
-        JSON = new JSONObject(www.text);
+        JSON = new JSONObject(www.error == null ? www.text : string.Empty);
     }
 
     public void SegundoLlamado(string Pais, string Nro, string Op)

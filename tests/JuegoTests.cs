@@ -171,7 +171,12 @@ public class JuegoTests : IDisposable
 	[Fact]
 	public void Registro_PaisNumeroEIngresar_PidenElCodigo ()
 	{
-		string pantalla = Jugar ("jugar", "paises", "pais 0");
+		Jugar ("jugar");
+		ContentListPaises paises = Object.FindObjectOfType<ContentListPaises> ();
+		paises.itemPrefabPais.GetComponent<RectTransform> ().offsetMax = paises.ListaPaises.GetComponent<RectTransform> ().offsetMax = new Vector2 (100, 20);
+		Juego.Ejecutar ("paises");
+		Assert.Equal (60, paises.ListaPaises.GetComponent<RectTransform> ().rect.height);
+		string pantalla = Juego.Ejecutar ("pais 0");
 		Assert.Contains ("PaisElegido: Argentina", pantalla);
 		Assert.Contains ("CodigoPais: +54", pantalla);
 		Assert.True (Buscar<Button> ("Ingresar").interactable);
