@@ -22,7 +22,6 @@ public class ContentList : MonoBehaviour
 	Dictionary<string, string> artista;
 	int totalArtistas;
 
-	private static Dictionary<string,int> aj;
     /// <summary>
     /// The first run copies the bundled XML to persistentDataPath; later runs read that copy, which
     /// AnimacionPlay updates.
@@ -110,7 +109,7 @@ public class ContentList : MonoBehaviour
 				j++;
 
 			// create a new item, name it, and set the parent
-			GameObject newItem = Instantiate(itemPrefab) as GameObject;
+			GameObject newItem = Instantiate(itemPrefab);
 			newItem.name = i.ToString();
 			newItem.transform.SetParent(gameObject.transform, false);
 
